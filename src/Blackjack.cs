@@ -126,7 +126,8 @@ public class Blackjack : MonoBehaviour
 
     /// <summary>
     /// Cards are valued by parsing the text name: numbers at face value, Jack/Queen/King as 10,
-    /// Aces added last. Example: Ace, Ace, 9 gives 9, then 9+11=20, then 20+11&gt;21 so 21.
+    /// Aces added last; an ace counts 11 only while the aces after it can still count 1. Example:
+    /// Ace, Ace, 9 gives 9, then 9+11+1 fits so 20, then 20+11&gt;21 so 21.
     /// </summary>
     public int GetHandValue(List<int> hand)
     {
@@ -150,7 +151,7 @@ public class Blackjack : MonoBehaviour
         }
         for (int i = 0; i < numAces; i++)
         {
-            if (handVal + 11 > 21)
+            if (handVal + 11 + (numAces - i - 1) > 21)
             {
                 handVal += 1;
             }

@@ -130,8 +130,8 @@ public class BlackjackPlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs only during the Bet state. A value over maxBet or over chips is not accepted; the box
-    /// is reset to the largest allowed bet and the player must submit again.
+    /// Runs only during the Bet state. No number, or one over maxBet or over chips, is not
+    /// accepted; the box is reset to the largest allowed bet and the player must submit again.
     /// </summary>
     public void CheckBet()
     {
@@ -139,10 +139,7 @@ public class BlackjackPlayer : MonoBehaviour
         {
             return;
         }
-        // int.Parse throws on an empty or non-numeric box; the IntegerNumber content type set in
-        // Bet limits what can be typed.
-        int inputVal = int.Parse(playMat.inputField.text);
-        if (inputVal > maxBet || inputVal > chips)
+        if (!int.TryParse(playMat.inputField.text, out int inputVal) || inputVal > maxBet || inputVal > chips)
         {
             playMat.inputField.text = Mathf.Min(maxBet, chips).ToString();
             return;

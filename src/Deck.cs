@@ -41,7 +41,7 @@ public class Deck
             return "N/A";
         }
 
-        if (num > maxDeckSize)
+        if (num >= maxDeckSize)
         {
             return "N/A";
         }
@@ -118,5 +118,6 @@ public class Deck
 
     static void DeckNotInitializedError()
     {
+        Debug.LogError("Deck not initialized: call Deck.ResetDeck before naming a card.");
     }
 }
