@@ -28,7 +28,7 @@ namespace UnityEngine
         public string name;
         public Transform transform;
         public bool activeSelf { get; private set; } = true;
-        readonly List<Component> components = new List<Component>();
+        internal readonly List<Component> components = new List<Component>();
 
         public GameObject(string name)
         {
@@ -61,8 +61,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        internal IEnumerable<Component> Components => components;
     }
 
     public class Component : Object
@@ -193,9 +191,9 @@ namespace UnityEngine
             time += FrameTime;
             List<Routine> waiting = new List<Routine>(routines);
             List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-            foreach (GameObject gameObject in scene.ToArray())
+            foreach (GameObject gameObject in scene)
             {
-                foreach (Component component in gameObject.Components)
+                foreach (Component component in gameObject.components)
                 {
                     if (component is MonoBehaviour behaviour)
                     {
