@@ -43,6 +43,11 @@ public static class Table
         return seat.GetComponentInChildren<PlayMat>();
     }
 
+    public static string Cards(BlackjackPlayer seat)
+    {
+        return Mat(seat).hand.transform.GetChild(0).GetComponent<Text>().text;
+    }
+
     public static BlackjackPlayer OpenSeat(Blackjack table)
     {
         return table.Players.Find(seat => Mat(seat).inputField.gameObject.activeSelf);
@@ -61,8 +66,8 @@ public static class Table
         foreach (BlackjackPlayer seat in table.Players)
         {
             PlayMat mat = Mat(seat);
-            screen += "\n==== " + mat.playerName.text + " ====\n" + mat.hand.transform.GetChild(0).GetComponent<Text>().text + "\n"
-                + mat.handVal.text + "\n" + mat.chipVal.text + "\n" + mat.instructions.text + "\n";
+            screen += "\n==== " + mat.playerName.text + " ====\n" + Cards(seat) + "\n" + mat.handVal.text + "\n"
+                + mat.chipVal.text + "\n" + mat.instructions.text + "\n";
         }
         return screen;
     }

@@ -22,11 +22,6 @@ public class TableTests
         return Table.OpenSeat(table);
     }
 
-    static string Cards(BlackjackPlayer seat)
-    {
-        return Table.Mat(seat).hand.transform.GetChild(0).GetComponent<Text>().text;
-    }
-
     [Fact]
     public void OpeningTheTableMarksTheDealerAndNamesEachSeat()
     {
@@ -74,14 +69,14 @@ public class TableTests
         Assert.Same(first, NextBox(table));
         Table.Type(first, "HiT");
         Assert.Same(second, NextBox(table));
-        Assert.Equal("Cards: \nClubs:10\nhidden", Cards(dealer));
+        Assert.Equal("Cards: \nClubs:10\nhidden", Table.Cards(dealer));
         Assert.Equal("Hand val: hidden", Table.Mat(dealer).handVal.text);
         Assert.Equal("Hand val: 21", Table.Mat(first).handVal.text);
         Table.Type(second, "fold");
         Assert.Equal("", Table.Mat(second).inputField.text);
         Table.Type(second, "stay");
         Until(() => Table.Mat(dealer).handVal.text != "Hand val: hidden");
-        Assert.Equal("Cards: \nClubs:10\nClubs:6\nClubs:2", Cards(dealer));
+        Assert.Equal("Cards: \nClubs:10\nClubs:6\nClubs:2", Table.Cards(dealer));
         Assert.Equal("Hand val: 18", Table.Mat(dealer).handVal.text);
 
         Assert.Same(first, NextBox(table));
