@@ -130,8 +130,8 @@ public class BlackjackPlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs only during the Bet state. No number, or one over maxBet or over chips, is not
-    /// accepted; the box is reset to the largest allowed bet and the player must submit again.
+    /// Runs only during the Bet state. No number, or one below 0 or over maxBet or over chips, is
+    /// not accepted; the box is reset to the largest allowed bet and the player must submit again.
     /// </summary>
     public void CheckBet()
     {
@@ -139,7 +139,7 @@ public class BlackjackPlayer : MonoBehaviour
         {
             return;
         }
-        if (!int.TryParse(playMat.inputField.text, out int inputVal) || inputVal > maxBet || inputVal > chips)
+        if (!int.TryParse(playMat.inputField.text, out int inputVal) || inputVal < 0 || inputVal > maxBet || inputVal > chips)
         {
             playMat.inputField.text = Mathf.Min(maxBet, chips).ToString();
             return;

@@ -41,13 +41,15 @@ public class TableTests
     }
 
     [Fact]
-    public void BetsOverTheChipsOrEmptyAreRefusedUntilAGoodOne()
+    public void BetsOverTheChipsBelowZeroOrEmptyAreRefusedUntilAGoodOne()
     {
         Blackjack table = Table.Build();
         BlackjackPlayer first = table.Players[1];
         Assert.Same(first, NextBox(table));
         InputField box = Table.Mat(first).inputField;
         Table.Type(first, "501");
+        Assert.Equal("500", box.text);
+        Table.Type(first, "-50");
         Assert.Equal("500", box.text);
         Table.Type(first, "");
         Assert.Same(first, NextBox(table));
