@@ -65,7 +65,7 @@ public class BlackjackPlayer : MonoBehaviour
         playMat.hand.transform.GetChild(0).GetComponent<Text>().text = cards;
 
         //Update handval
-        if (!(isDealer) || (isDealer && curState == State.Result))
+        if (!isDealer || curState == State.Result)
         {
             playMat.handVal.text = "Hand val: " + BJ.GetHandValue(hand);
         }
@@ -109,7 +109,7 @@ public class BlackjackPlayer : MonoBehaviour
     public IEnumerator Bet()
     {
         curState = State.Bet;
-        if (!(isDealer))
+        if (!isDealer)
         {
             playMat.inputField.gameObject.SetActive(true);
             playMat.inputField.contentType = InputField.ContentType.IntegerNumber;
@@ -220,7 +220,7 @@ public class BlackjackPlayer : MonoBehaviour
     {
         curState = State.Result;
         int handVal = BJ.GetHandValue(hand);
-        if (!(isDealer))
+        if (!isDealer)
         {
             // A bust loses, a lower total than the dealer loses, and a tie or higher wins the full
             // bet. A busted dealer stores 0, so every non-busted player wins.

@@ -54,7 +54,7 @@ public class Deck
         string suit = suitCodes[suitIndex];
         val = valCodes[numIndex];
 
-        return (suit + ":" + val);
+        return suit + ":" + val;
     }
 
     /// <summary>
@@ -101,7 +101,7 @@ public class Deck
         for (int i = 0; i < maxDeckSize; i++)
         {
             // Cards still held in hands are left out, so a refill mid-round cannot duplicate them.
-            if (!(cardsStillInPlay.Contains(i)))
+            if (!cardsStillInPlay.Contains(i))
             {
                 cardsLeft.Add(i);
             }
