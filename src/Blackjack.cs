@@ -120,8 +120,7 @@ public class Blackjack : MonoBehaviour
         {
             Deck.ResetDeckWithCardsInPlay(GetCardsInPlay());
         }
-        int newCard = Deck.DrawCard();
-        return newCard;
+        return Deck.DrawCard();
     }
 
     /// <summary>
@@ -165,8 +164,7 @@ public class Blackjack : MonoBehaviour
 
     public void Hit(BlackjackPlayer player)
     {
-        int newCard = Draw();
-        player.hand.Add(newCard);
+        player.hand.Add(Draw());
     }
 
     List<int> GetCardsInPlay()

@@ -46,13 +46,12 @@ public class Deck
             return "N/A";
         }
 
-        string val;
         // Cards are ints 0..51: suit = num / 13, value = num % 13. Example: 27 gives suit index 2
         // (Hearts) and value index 1 ("2").
         int suitIndex = num / numCardsPerSuit;
         int numIndex = num % numCardsPerSuit;
         string suit = suitCodes[suitIndex];
-        val = valCodes[numIndex];
+        string val = valCodes[numIndex];
 
         return suit + ":" + val;
     }
