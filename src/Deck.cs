@@ -85,9 +85,9 @@ public class Deck
         // every ordering is reachable.
         while (cardsLeft.Count > 0)
         {
-            int newCard = Random.Range(0, cardsLeft.Count);
-            deck.Add(cardsLeft[newCard]);
-            cardsLeft.RemoveAt(newCard);
+            int index = Random.Range(0, cardsLeft.Count);
+            deck.Add(cardsLeft[index]);
+            cardsLeft.RemoveAt(index);
         }
     }
 
@@ -109,9 +109,9 @@ public class Deck
         System.Random rand = new System.Random();
         while (cardsLeft.Count > 0)
         {
-            int newCard = rand.Next(0, cardsLeft.Count);
-            deck.Add(cardsLeft[newCard]);
-            cardsLeft.RemoveAt(newCard);
+            int index = rand.Next(0, cardsLeft.Count);
+            deck.Add(cardsLeft[index]);
+            cardsLeft.RemoveAt(index);
         }
     }
 
